@@ -11,7 +11,7 @@ public class P5 : MonoBehaviour {
 	}
 	
 	public void Restart(){
-		GuiP5.SendMessage ("Restart");
+		GuiP5.SendMessage ("ResetGame");
 	}
 	
 }
