@@ -109,8 +109,8 @@ public static class Scene
         ball.mainGUI = m.ScoreGUI;
         ball.ballhitsound = new AudioClip("ballhit");
 
-        m.Fieldp1 = Box("Fieldp1", game, -240, 0, 480, 640, true);
-        m.Fieldp2 = Box("Fieldp2", game, 240, 0, 480, 640, true);
+        m.Fieldp1 = Box("Fieldp1", game, -240, 0, 480, 560, true);
+        m.Fieldp2 = Box("Fieldp2", game, 240, 0, 480, 560, true);
         m.PauseButton = Box("PauseButton", game, 0, 290, 60, 60, true);
         Box("GOALP1", game, 470, 0, 20, 200);
         Box("GOALP2", game, -470, 0, 20, 200);
