@@ -158,9 +158,9 @@ public static class Scene
     public static string Do(string line)
     {
         string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0) w = new[] { "wait", "1" };
         int frames = 1;
-        if (w.Length == 0) { }
-        else if (w[0] == "wait") frames = int.Parse(w[1]);
+        if (w[0] == "wait") frames = int.Parse(w[1]);
         else if (w[0] == "release") Input.touches = new Touch[0];
         else if (w[0] == "touch")
         {
