@@ -118,7 +118,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J12_FifthGoalEndsTheMatchOnTheScoreScreen()
+    public void J12_FifthGoalEndsTheMatchOnTheScoreScreenThenBackToIntro()
     {
         ToGame(team: "SelectP2");
         for (int goal = 0; goal < 5; goal++)
@@ -131,6 +131,8 @@ public class JobTests : Play
         Assert.Equal("0", Find("ScoreP2Text").GetComponent<tk2dTextMesh>().text);
         Assert.Equal("p_vikingo", Sprite("ScoreP1"));
         Assert.Equal("p_indio", Sprite("ScoreP2"));
+        Assert.Equal("screens: P1", Screens("MainGame returntomenuinterstitial", "wait 125"));
+        Assert.Single(LogOf("GoogleAnalytics: event GAME MATCHTIME").Split('\n'));
     }
 
     [Fact]

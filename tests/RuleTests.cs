@@ -80,6 +80,8 @@ public class ComputerRules : Play
 
 public class BallRules : Play
 {
+    public BallRules() { ToGame(); }
+
     float Hit(float playerX, float speed)
     {
         At("Player1").position = new Vector3(-300, 0, 0);
@@ -133,6 +135,7 @@ public class GoalRules : Play
     [Fact]
     public void GoalPictureGrowsWaitsShrinksThenBallComesBack()
     {
+        ToGame();
         At("Ball").position = new Vector3(-450, 0, 0);
         Assert.EndsWith("score 0 - 1", Do("wait 1"));
         GameObject picture = Find("GoalScore");
