@@ -114,6 +114,12 @@ public static class Scene
         m.PauseButton = Box("PauseButton", game, 0, 290, 60, 60, true);
         Box("GOALP1", game, 470, 0, 20, 200);
         Box("GOALP2", game, -470, 0, 20, 200);
+        // The table's sides: along the top and the bottom of the play fields, and at each end above and below its goal.
+        Box("SideTop", game, 0, 300, 1000, 40);
+        Box("SideBottom", game, 0, -300, 1000, 40);
+        foreach (float x in new[] { -480f, 480f })
+            foreach (float y in new[] { -190f, 190f })
+                Box("SideEnd", game, x, y, 40, 180);
         game.AddComponent<P5>().GuiP5 = m.ScoreGUI;
 
         m.PauseP1 = With<tk2dSprite>("PauseP1", p[6]).gameObject;
@@ -175,10 +181,19 @@ public static class Scene
         return Status();
     }
 
+    static string At(string name)
+    {
+        Vector3 p = GameObject.Find(name).transform.position;
+        return name + " " + (int)Math.Round(p.x) + " " + (int)Math.Round(p.y);
+    }
+
+    // The active screens and the score; while the game screen shows, where the ball and the players are.
     public static string Status()
     {
         string screens = string.Join(" ", Screens.Where(n => GameObject.Find(n).activeSelf));
-        return "screens: " + screens + " | score " + GameObject.Find("ScoreTextP1").GetComponent<tk2dTextMesh>().text
+        string status = "screens: " + screens + " | score " + GameObject.Find("ScoreTextP1").GetComponent<tk2dTextMesh>().text
             + " - " + GameObject.Find("ScoreTextP2").GetComponent<tk2dTextMesh>().text;
+        if (GameObject.Find("P5").activeSelf) status += " | " + At("Ball") + ", " + At("Player1") + ", " + At("Player2");
+        return status;
     }
 }

@@ -82,7 +82,7 @@ public class JobTests : Play
     [Fact]
     public void J08_MatchStartsWithResetScoresHeadsAnimationsAndMusic()
     {
-        Assert.Equal("screens: P5 | score 0 - 0", ToGame());
+        Assert.Equal("screens: P5 | score 0 - 0 | Ball 0 0, Player1 -300 0, Player2 300 0", ToGame());
         Assert.Equal("cabindio", Sprite("Score1"));
         Assert.Contains("Audio: play GameTheme\nAnimator Player1: play pindio\nAnimator Player2: play pvikingo", Log);
         Assert.Contains("MODE MODE-1P", Log);
@@ -111,10 +111,10 @@ public class JobTests : Play
     public void J11_PlayerPushesTheBallIntoTheGoal()
     {
         ToGame();
-        Do("touch 420 320", "wait 5");
+        Do("touch 430 300", "wait 5");
         Assert.True(Find("Ball").rigidbody2D.velocity.x > 500);
         Assert.Contains("Animator", Log);
-        Assert.EndsWith("score 1 - 0", Do("wait 35"));
+        Assert.Contains("score 1 - 0 |", Do("wait 55"));
     }
 
     [Fact]
@@ -142,12 +142,12 @@ public class JobTests : Play
         At("Ball").position = new Vector3(450, 0, 0);
         Do("wait 100");
         Find("Ball").rigidbody2D.velocity = new Vector2(100, 0);
-        Assert.Equal("screens: P5 P7 | score 1 - 0", Do("MainGame pausegame"));
+        Assert.StartsWith("screens: P5 P7 | score 1 - 0 |", Do("MainGame pausegame"));
         Assert.True(Find("Ball").rigidbody2D.isKinematic);
         Assert.Contains("Animator Player1: stop\nAnimator Player2: stop", Log);
         Assert.Equal("p_indio", Sprite("PauseP1"));
-        Assert.Equal("screens: P5 | score 1 - 0", Do("MainGame unpausegame"));
-        Assert.Equal("screens: P5 | score 0 - 0", Do("MainGame pausegame", "MainGame retrygame"));
+        Assert.StartsWith("screens: P5 | score 1 - 0 |", Do("MainGame unpausegame"));
+        Assert.StartsWith("screens: P5 | score 0 - 0 |", Do("MainGame pausegame", "MainGame retrygame"));
         Assert.Equal("screens: P2", Screens("MainGame pausegame", "MainGame returntomenu"));
     }
 
@@ -230,8 +230,8 @@ public class JobTests : Play
     public void J21_RestartFromGameScreenResetsScoresBallAndPlayers()
     {
         ToGame("game2playersclick");
-        Assert.EndsWith("score 1 - 0", Do("touch 420 320", "wait 5", "release", "wait 80"));
-        Assert.Equal("screens: P5 | score 0 - 0", Do("P5 Restart"));
+        Assert.Contains("score 1 - 0 |", Do("touch 430 300", "wait 5", "release", "wait 80"));
+        Assert.StartsWith("screens: P5 | score 0 - 0 |", Do("P5 Restart"));
         Assert.Equal(Vector3.zero, At("Ball").position);
         Assert.Equal(new Vector3(-300, 0, 0), At("Player1").position);
         Assert.Equal(new Vector3(300, 0, 0), At("Player2").position);

@@ -106,17 +106,22 @@ public class BallRules : Play
     [Fact]
     public void SpinReversesOnOtherObjects()
     {
-        GameObject wall = new GameObject("Wall");
-        wall.transform.position = new Vector3(50, 0, 0);
-        wall.AddComponent<Collider>().size = new Vector3(10, 100, 0);
-        Find("Ball").rigidbody2D.velocity = new Vector2(300, 0);
+        Find("Ball").rigidbody2D.velocity = new Vector2(0, 300);
         Do("wait 2");
         float z = At("Ball").eulerAngles.z;
         Assert.True(z > 0);
-        Do("wait 10");
+        Do("wait 60");
         z = At("Ball").eulerAngles.z;
         Do("wait 1");
         Assert.True(At("Ball").eulerAngles.z < z);
+    }
+
+    [Fact]
+    public void BallPushedAtAnAngleBouncesOffTheSidesAndStaysOnTheTable()
+    {
+        Do("touch 440 300", "wait 3", "release", "wait 300");
+        Assert.InRange(At("Ball").position.x, -480f, 480f);
+        Assert.InRange(At("Ball").position.y, -280f, 280f);
     }
 
     [Fact]
@@ -137,7 +142,7 @@ public class GoalRules : Play
     {
         ToGame();
         At("Ball").position = new Vector3(-450, 0, 0);
-        Assert.EndsWith("score 0 - 1", Do("wait 1"));
+        Assert.Contains("score 0 - 1 |", Do("wait 1"));
         GameObject picture = Find("GoalScore");
         Assert.False(Find("Ball").activeSelf);
         Assert.Equal(0.1f, picture.transform.localScale.x, 3);
