@@ -387,7 +387,7 @@ public class MainGameScript : MonoBehaviour
                 if (pauseactive)
                 {
                     pauseactive = false;
-                    Ball.rigidbody2D.velocity.Set(0, 0);
+                    Ball.rigidbody2D.velocity = Vector2.zero;
                 }
                 else
                 {
