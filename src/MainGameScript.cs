@@ -352,29 +352,31 @@ public class MainGameScript : MonoBehaviour
                     FlurryAndroid.removeAd( BANNER_BOTTOM_ID);
                 }
 
-                if (!mode2players) {
-                    GoogleAnalytics.Client.SendEventHit("MODE", "MODE-1P", "value", 1);
-                    FlurryAndroid.logEvent("MODE_MODE-1P", false);
-                } else {
-                    GoogleAnalytics.Client.SendEventHit("MODE", "MODE-2P", "value", 1);
-                    FlurryAndroid.logEvent("MODE_MODE-2P", false);
-                }
+                if (!pauseactive) {
+                    if (!mode2players) {
+                        GoogleAnalytics.Client.SendEventHit("MODE", "MODE-1P", "value", 1);
+                        FlurryAndroid.logEvent("MODE_MODE-1P", false);
+                    } else {
+                        GoogleAnalytics.Client.SendEventHit("MODE", "MODE-2P", "value", 1);
+                        FlurryAndroid.logEvent("MODE_MODE-2P", false);
+                    }
 
-                string player1 = "INDIO";
-                switch (player1selected)
-                {
-                    case 0: player1 = "INDIO"; break;
-                    case 1: player1 = "VIKINGO"; break;
-                    case 2: player1 = "COLCHON"; break;
-                    case 3: player1 = "MERENGUE"; break;
-                    case 4: player1 = "NEPTUNO"; break;
-                    case 5: player1 = "CIBELES"; break;
-                }
-                GoogleAnalytics.Client.SendEventHit("PLAYERSEL", player1, "value", 1);
-                FlurryAndroid.logEvent( "PLAYERSEL_" + player1, false);
+                    string player1 = "INDIO";
+                    switch (player1selected)
+                    {
+                        case 0: player1 = "INDIO"; break;
+                        case 1: player1 = "VIKINGO"; break;
+                        case 2: player1 = "COLCHON"; break;
+                        case 3: player1 = "MERENGUE"; break;
+                        case 4: player1 = "NEPTUNO"; break;
+                        case 5: player1 = "CIBELES"; break;
+                    }
+                    GoogleAnalytics.Client.SendEventHit("PLAYERSEL", player1, "value", 1);
+                    FlurryAndroid.logEvent( "PLAYERSEL_" + player1, false);
 
-                Startmatchtime = (long)Time.time;
-                FlurryAndroid.logEvent("GAME_MATCHTIME", true);
+                    Startmatchtime = (long)Time.time;
+                    FlurryAndroid.logEvent("GAME_MATCHTIME", true);
+                }
 
                 bannersvisible = false;
 
