@@ -42,7 +42,7 @@ public class ballmovement : MonoBehaviour {
 		if(timestopped > 50)
 		{
 			timestopped = 0;
-			dir = transform.position - initialpos;
+			dir = initialpos - transform.position;
 			dir.Normalize();
 			rigidbody2D.AddForce(dir*1000);
 		}

@@ -125,13 +125,13 @@ public class BallRules : Play
     }
 
     [Fact]
-    public void BallLeftStillIsNudgedAwayFromItsStart()
+    public void BallLeftStillIsNudgedBackTowardsItsStart()
     {
         At("Ball").position = new Vector3(100, 0, 0);
         Do("wait 50");
         Assert.Equal(0f, Find("Ball").rigidbody2D.velocity.x);
         Do("wait 2");
-        Assert.Equal(1000f / 60f, Find("Ball").rigidbody2D.velocity.x, 2);
+        Assert.Equal(-1000f / 60f, Find("Ball").rigidbody2D.velocity.x, 2);
     }
 }
 
