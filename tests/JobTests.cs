@@ -1,11 +1,11 @@
 using UnityEngine;
 using Xunit;
 
-// One short test a job of ../shared/JOBS.md, numbered as there.
+// One short test a job, in the order of the jobs' list (../shared/JOBS.md).
 public class JobTests : Play
 {
     [Fact]
-    public void J01_StartShowsIntroCountsInstallConnectsBillingAndFetchesAds()
+    public void StartShowsIntroCountsInstallConnectsBillingAndFetchesAds()
     {
         Assert.Equal("screens: P1 | score  - ", Scene.Status());
         Assert.Contains("GoogleAnalytics: event INTRO NEWINSTALL value 1", Log);
@@ -15,7 +15,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J02_MenusAndTutorialReturnWhereTheyCameFrom()
+    public void MenusAndTutorialReturnWhereTheyCameFrom()
     {
         Assert.Equal("screens: P2", Screens("MainGame startgameclick"));
         Assert.Equal("screens: P8", Screens("MainGame showinfomenuclick"));
@@ -28,7 +28,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J03_ExitConfirmationOverTheScreenThenNoAndYes()
+    public void ExitConfirmationOverTheScreenThenNoAndYes()
     {
         Assert.Equal("screens: P1 P0", Screens("MainGame exitgameclick btnExitIntro"));
         Assert.Equal("screens: P1", Screens("MainGame ExitNo"));
@@ -42,7 +42,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J04_TwoPlayerModeGoesThroughInterstitialToSelection()
+    public void TwoPlayerModeGoesThroughInterstitialToSelection()
     {
         Assert.Equal("screens: P2 P9", Screens("MainGame startgameclick", "MainGame game2playersclick"));
         Assert.Equal("screens: P3", Screens("wait 125"));
@@ -51,14 +51,14 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J05_InterstitialLeftWhenTheAdIsClosed()
+    public void InterstitialLeftWhenTheAdIsClosed()
     {
         Assert.Equal("screens: P2 P9", Screens("MainGame startgameclick", "MainGame game1playerclick", "MobusiListener didReceiveAd", "wait 125"));
         Assert.Equal("screens: P3", Screens("MobusiListener didCloseAd", "wait 1"));
     }
 
     [Fact]
-    public void J06_BannerShowsOnMenusAndGoesInPlay()
+    public void BannerShowsOnMenusAndGoesInPlay()
     {
         Do("MainGame startgameclick");
         Assert.EndsWith("Flurry: displayAd Banner inferior IN_ACTIVITY", LogOf("Flurry"));
@@ -71,7 +71,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J07_ChosenButtonGivesTheTeamAndItsRival()
+    public void ChosenButtonGivesTheTeamAndItsRival()
     {
         ToGame(team: "SelectP2");
         Assert.Equal("cabvikingo", Sprite("Score1"));
@@ -80,7 +80,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J08_MatchStartsWithResetScoresHeadsAnimationsAndMusic()
+    public void MatchStartsWithResetScoresHeadsAnimationsAndMusic()
     {
         Assert.Equal("screens: P5 | score 0 - 0 | Ball 0 0, Player1 -300 0, Player2 300 0", ToGame());
         Assert.Equal("cabindio", Sprite("Score1"));
@@ -89,7 +89,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J09_FingerOnLeftHalfDrivesPlayer1()
+    public void FingerOnLeftHalfDrivesPlayer1()
     {
         ToGame();
         Do("touch 200 400");
@@ -97,7 +97,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J10_ComputerMovesPlayer2AfterThePlayersFirstMove()
+    public void ComputerMovesPlayer2AfterThePlayersFirstMove()
     {
         ToGame();
         Vector3 before = At("Player2").position;
@@ -108,7 +108,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J11_PlayerPushesTheBallIntoTheGoal()
+    public void PlayerPushesTheBallIntoTheGoal()
     {
         ToGame();
         Do("touch 430 300", "wait 5");
@@ -118,7 +118,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J12_FifthGoalEndsTheMatchOnTheScoreScreenThenBackToIntro()
+    public void FifthGoalEndsTheMatchOnTheScoreScreenThenBackToIntro()
     {
         ToGame(team: "SelectP2");
         for (int goal = 0; goal < 5; goal++)
@@ -136,7 +136,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J13_PauseStopsPlayAndResumeKeepsTheScore()
+    public void PauseStopsPlayAndResumeKeepsTheScore()
     {
         ToGame();
         At("Ball").position = new Vector3(450, 0, 0);
@@ -152,7 +152,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J14_StoreShowsBuyAndGoesBack()
+    public void StoreShowsBuyAndGoesBack()
     {
         Assert.Equal("screens: P2 P4", Screens("MainGame startgameclick", "MainGame showstoremenuclick"));
         Assert.True(Find("Store_Button2").activeSelf);
@@ -166,7 +166,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J15_AndroidBuyAsksTheBillingAndTheUnpaidStoreSetsNothing()
+    public void AndroidBuyAsksTheBillingAndTheUnpaidStoreSetsNothing()
     {
         Do("MainGame startgameclick", "wait 2", "MainGame showstoremenuclick", "MainGame purchaseitem btnBuy2", "wait 2");
         Assert.Contains("Billing: purchase indiosvsvikingos.pack1\nGoogleAnalytics: event STORE PACK1", Log);
@@ -177,7 +177,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J16_IOSBuyIsRefusedWithThePopup()
+    public void IOSBuyIsRefusedWithThePopup()
     {
         IOSPaymentManager.init();
         Do("wait 1");
@@ -190,7 +190,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J17_ShareOpensThePage()
+    public void ShareOpensThePage()
     {
         Do("MainGame sharetw", "MainGame sharefb");
         Assert.Contains("SHARE TWITTER value 1\nFlurry: logEvent SHARE_TWITTER\nApplication: open https://twitter.com/intent/tweet", Log);
@@ -198,7 +198,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J18_MusicPlaysEachThemeWithoutRestartingIt()
+    public void MusicPlaysEachThemeWithoutRestartingIt()
     {
         ClearLog();
         Do("MusicManager menumusic", "MusicManager gamemusic", "MusicManager gamemusic", "MusicManager menumusic");
@@ -206,7 +206,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J19_MobusiAdsReachTheJavaClass()
+    public void MobusiAdsReachTheJavaClass()
     {
         MobusiAdSDK.AdBanner();
         MobusiAdSDK.AdInterstitial();
@@ -217,7 +217,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J20_LayoutPlacesAndScales()
+    public void LayoutPlacesAndScales()
     {
         GameObject logo = Find("Logo");
         logo.ScreenPlacement(ScreenPosition.UpperRight, new Vector2(10, 20));
@@ -227,7 +227,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J21_RestartFromGameScreenResetsScoresBallAndPlayers()
+    public void RestartFromGameScreenResetsScoresBallAndPlayers()
     {
         ToGame("game2playersclick");
         Assert.Contains("score 1 - 0 |", Do("touch 430 300", "wait 5", "release", "wait 80"));
