@@ -51,7 +51,7 @@ public class ComputerRules : Play
     {
         ToGame();
         Do("touch 100 100", "release");
-        float step = 150f / 60f;
+        float step = 150f * Time.deltaTime;
         Vector2 slow = new Vector2(5, 0), fast = new Vector2(-100, 0);
         Vector3 home = new Vector3(420, 0, 0);
         Vector3 behind = new Vector3(-100, -100, 0), p2 = new Vector3(300, 0, 0);
@@ -96,9 +96,9 @@ public class BallRules : Play
     [Fact]
     public void PlayerPushesStrongBelow500WeakAboveNoneAt1500()
     {
-        Assert.Equal(50000f / 60f, Hit(-30, 0), 2);
+        Assert.Equal(50000f * Time.fixedDeltaTime, Hit(-30, 0), 2);
         Assert.Contains("Audio: play once kick", Log);
-        Assert.Equal(600f + 500f / 60f, Hit(-30, 600), 2);
+        Assert.Equal(600f + 500f * Time.fixedDeltaTime, Hit(-30, 600), 2);
         Assert.Equal(1500f, Hit(20, 1500), 2);
         Assert.NotEqual(20f, At("Player1").position.x);
     }
@@ -131,7 +131,7 @@ public class BallRules : Play
         Do("wait 50");
         Assert.Equal(0f, Find("Ball").rigidbody2D.velocity.x);
         Do("wait 2");
-        Assert.Equal(-1000f / 60f, Find("Ball").rigidbody2D.velocity.x, 2);
+        Assert.Equal(-1000f * Time.fixedDeltaTime, Find("Ball").rigidbody2D.velocity.x, 2);
     }
 }
 
