@@ -125,7 +125,6 @@ public class MainGameScript : MonoBehaviour
 
     private int cpu_state;
     private Vector3 cpu_target;
-    private Vector3 cpu_moveto;
     private float cpu_count;
     private float cpu_speed = 150;
     private float cpu_targetx, cpu_targety;
@@ -1416,9 +1415,7 @@ public class MainGameScript : MonoBehaviour
         Player2.SendMessage("stoppushing");
 
         float step = cpu_speed * Time.deltaTime;
-        cpu_moveto = Vector3.MoveTowards(Player2.transform.position, cpu_target, step);
-
-        Player2.transform.position = cpu_moveto;
+        Player2.transform.position = Vector3.MoveTowards(Player2.transform.position, cpu_target, step);
     }
 
     public void UserClosedInterstitial() {
